@@ -98,19 +98,19 @@ namespace ZenreRia
                 {
                     // The navigation events are static and called without a null check, so a
                     // handler must be attached before any row is selected.
-                    Evn_StartPage2.Invoke(this, EventArgs.Empty);
+                    Evn_StartPage2.Invoke();
                 }
                 else if (LVapps.SelectedIndex == 1)
                 {
-                    Evn_StartPage7.Invoke(this, EventArgs.Empty);
+                    Evn_StartPage7.Invoke();
                 }
                 else if (LVapps.SelectedIndex == 2)
                 {
-                    Evn_StartPage6.Invoke(this, EventArgs.Empty);
+                    Evn_StartPage6.Invoke();
                 }
                 else if (LVapps.SelectedIndex == 3)
                 {
-                    Evn_StartPage5.Invoke(this, EventArgs.Empty);
+                    Evn_StartPage5.Invoke();
                 }
                 else if (LVapps2.SelectedIndex == 0)
                 {
@@ -175,7 +175,7 @@ namespace ZenreRia
 
         private void btn_Exit_Click(object sender, RoutedEventArgs e)
         {
-            Evn_Exit.Invoke(this, EventArgs.Empty);
+            Evn_Exit.Invoke();
         }
 
         private void Page_Loaded(object sender, RoutedEventArgs e)

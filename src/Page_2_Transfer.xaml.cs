@@ -72,13 +72,13 @@ namespace ZenreRia
 
         private void btn_Exit_Click(object sender, RoutedEventArgs e)
         {
-            Evn_Exit.Invoke(this, new EventArgs());
+            Evn_Exit.Invoke();
         }
 
 
         private void btn_Back_Click(object sender, RoutedEventArgs e)
         {
-            Evn_Back.Invoke(this, new EventArgs());
+            Evn_Back.Invoke();
         }
 
         private void btn_StartCopy_Click(object sender, RoutedEventArgs e)

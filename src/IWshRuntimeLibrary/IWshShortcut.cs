@@ -6,6 +6,7 @@ namespace IWshRuntimeLibrary
 {
     [ComImport]
     [Guid("F935DC23-1CF0-11D0-ADB9-00C04FD58A0B")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [DefaultMember("FullName")]
     [System.Runtime.InteropServices.TypeIdentifier]
     public interface IWshShortcut
