@@ -47,6 +47,8 @@ namespace ZenreRia
             values.Add(new List<string>() { "Update Options", "-", "Select update options for softwin3" });
             values.Add(new List<string>() { "Open Files", "-", "View all files and programs on the current Solnovan_USB" });
             values.Add(new List<string>() { "Install Applications", "-", "Install Softwin3 and other applications for Softwin3" });
+            values.Add(new List<string>() { "Browse Documents", "-", "View all PDF documents on the current Solnovan_USB" });
+            values.Add(new List<string>() { "Backups", "-", "Make a backup of the Softwin3 data to a Solnovan_Backups folder" });
 
             foreach (List<string> data in values)
             { 
@@ -93,7 +95,7 @@ namespace ZenreRia
             this.Dispatcher.Invoke((Action)(() =>
             {
                 // Both list views share this handler. LVapps is checked first, so the LVapps2
-                // branches are reached only when LVapps has no selection in its four rows.
+                // branches are reached only when LVapps has no selection in its six rows.
                 if (LVapps.SelectedIndex == 0)
                 {
                     // The navigation events are static and called without a null check, so a
@@ -111,6 +113,14 @@ namespace ZenreRia
                 else if (LVapps.SelectedIndex == 3)
                 {
                     Evn_StartPage5.Invoke();
+                }
+                else if (LVapps.SelectedIndex == 4)
+                {
+                    Evn_StartPage3.Invoke();
+                }
+                else if (LVapps.SelectedIndex == 5)
+                {
+                    Evn_StartPage4.Invoke();
                 }
                 else if (LVapps2.SelectedIndex == 0)
                 {
