@@ -86,7 +86,7 @@ namespace ZenreRia
             if (btn_BackupStart.Content.ToString() == "Start")
             {
                 string ApplicationDir = AppDomain.CurrentDomain.BaseDirectory;
-                string sourceDrive = ApplicationDir + @"\Softcon";
+                string sourceDrive = ApplicationDir + @"\Solnovan";
 
                 if (Class_References.TranferToDrive.ToUpper() == "C")
                 {
@@ -151,7 +151,7 @@ namespace ZenreRia
             {
 
                 string ApplicationDir = AppDomain.CurrentDomain.BaseDirectory;
-                string sourceDrive = ApplicationDir + @"\Softcon";
+                string sourceDrive = ApplicationDir + @"\Solnovan";
                 string destinationDrive = "";
                 string destinationFile = "";
                 string sourceFile = ApplicationDir + @"\ZenreRia.exe";
@@ -353,7 +353,7 @@ namespace ZenreRia
 
 
             string ApplicationDir = AppDomain.CurrentDomain.BaseDirectory;
-            string sourceDrive = ApplicationDir + @"\Softcon";
+            string sourceDrive = ApplicationDir + @"\Solnovan";
             string destinationDrive = "";
             string destinationFile = "";
             string sourceFile = ApplicationDir + @"\ZenreRia.exe";
