@@ -399,7 +399,12 @@ namespace ZenreRia
             //---------------------- End of Registry Check------------------------ 
 
             Remove_OldUpdates();
-            Check_Version();
+            // MyDialog stores the user's choice under SC_Modules\ZenreRia; no value means check.
+            Class_References.UpdateChk = (Registry.CurrentUser.OpenSubKey("Software\\SC_Modules" + "\\" + "ZenreRia")?.GetValue("UpdateCheck") ?? "true").ToString() == "true";
+            if (Class_References.UpdateChk)
+            {
+                Check_Version();
+            }
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -732,6 +737,7 @@ namespace ZenreRia
 
         private void chk_AutoUpdate_Click(object sender, RoutedEventArgs e)
         {
+            Class_References.UpdateChk = this.chk_UpdateCheck.IsChecked == true;
             if (this.chk_UpdateCheck.IsChecked == true)
             {
                 Reg_Save.SetValue("UpdateCheck", "true");
