@@ -167,8 +167,8 @@ namespace ZenreRia
             PBar.Visibility = Visibility.Visible;
             lbl_BackupStatus.Visibility = Visibility.Hidden;
             PBar.Value = 0;
-            // The button is re-enabled only by BackupDone. It stays off until the backup class
-            // reports completion.
+            // The button is re-enabled by BackupDone, or at once when the SQL login fields are
+            // incomplete.
             btn_Backup.IsEnabled = false;
             //max sets to backup
 
@@ -197,7 +197,7 @@ namespace ZenreRia
                 if (string.IsNullOrEmpty(txt_instance.Text) || string.IsNullOrEmpty(txt_user.Text) || string.IsNullOrEmpty(txt_password.Password))
                 {
                     MessageBox.Show("Complete SQL Login fields to continue!", "SQL Login", MessageBoxButton.OK, MessageBoxImage.Hand);
-                    btn_Backup.IsEnabled = false;
+                    btn_Backup.IsEnabled = true;
                     return;
 
                 }
