@@ -219,7 +219,7 @@ namespace ZenreRia
         }
 
         /// <summary>
-        /// Returns "SQL" when the first SOURCES row's NAME contains DB_SOLNOVAN, otherwise
+        /// Returns "SQL" when the first SOURCES row's NAME contains DB_SOFTCON, otherwise
         /// "Access". Any failure gives "Error", including a missing file, a missing provider or an
         /// empty table, because Rows[0] throws.
         /// </summary>
@@ -240,7 +240,7 @@ namespace ZenreRia
 
 
                 string databseType = dataTable.Rows[0]["NAME"].ToString();
-                if (databseType.Contains(@"DB_SOLNOVAN"))
+                if (databseType.Contains(@"DB_SOFTCON"))
                 {
                     return "SQL";
                 }
@@ -319,7 +319,7 @@ namespace ZenreRia
 
                 SqlConnectionStringBuilder connectionBuilder = new SqlConnectionStringBuilder();
                 connectionBuilder.DataSource = Class_References.SQLinstance;
-                connectionBuilder.InitialCatalog = "DB_SOLNOVAN_DATA";
+                connectionBuilder.InitialCatalog = "DB_SOFTCON_DATA";
                 connectionBuilder.UserID = Class_References.Instance_Login;
                 connectionBuilder.Password = Class_References.Instance_PW;
                 // The timeout is given in seconds. It keeps an unreachable instance from blocking
