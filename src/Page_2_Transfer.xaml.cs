@@ -230,6 +230,7 @@ namespace ZenreRia
                 lbl_copyStatus.Visibility = Visibility.Visible;
 
                 await Task.Run(() => CopyDirectoryIfNewer(sourceDrive, destinationDrive));
+                btn_Start.IsEnabled = true;
 
                 // After a stop the dashboard executable is not copied and no shortcut is made; the
                 // stop branch has already reset the buttons.
@@ -247,8 +248,9 @@ namespace ZenreRia
             }
             else
             {
-                //stop
+                //stop; Start stays off until the running copy has seen the flag
                 stop = true;
+                btn_Start.IsEnabled = false;
                 lbl_copyStatus.Content = "File transfer stopped !";
                 btn_Start.Content = "Start";
                 btn_Back.IsEnabled = true;
@@ -403,10 +405,14 @@ namespace ZenreRia
                     copiedFiles = 0;
                 });
                 // The dashboard executable is copied with overwrite after the folder tree, and the
-                // shortcut then points to the copied file, not to the drive it came from.
-                System.IO.File.Copy(sourceFile, destinationFile, true);
-                shortCutFile = destinationFile;
-                StartShortCut();
+                // shortcut then points to the copied file, not to the drive it came from. After a
+                // stop or Escape neither is done.
+                if (!token.IsCancellationRequested && !Class_References.EscapeKey)
+                {
+                    System.IO.File.Copy(sourceFile, destinationFile, true);
+                    shortCutFile = destinationFile;
+                    StartShortCut();
+                }
             }
             catch
             {
@@ -414,9 +420,13 @@ namespace ZenreRia
             }
             finally
             {
-                // Disposing here means a Stop click after the run has ended calls Cancel on a
-                // disposed source.
+                // Every end of a run, an early return or an error too, gives the button back as
+                // Start, so Stop never reaches the disposed source, and the next run counts from 0.
                 cts.Dispose();
+                copiedFiles = 0;
+                btn_BackupStart.Content = "Start";
+                btn_Back.IsEnabled = true;
+                btn_Exit.IsEnabled = true;
             }
 
         }
@@ -495,9 +505,8 @@ namespace ZenreRia
                             btn_Back.IsEnabled = true;
                             btn_Exit.IsEnabled = true;
                         }, DispatcherPriority.Background);
-                        // Returning leaves only this folder; parent calls keep going through their
-                        // own sub-folders, and each one hits this check again after its next file,
-                        // so a stop spreads upward one file per folder.
+                        // Returning leaves only this folder; the parents' sub-folder loops below see
+                        // the token and stop too.
                         return;
                     }
                 }
@@ -506,8 +515,9 @@ namespace ZenreRia
                 {
 
                     // EscapeKey is set by the page's Escape handler and cleared when a transfer
-                    // starts; it stops only the sub-folder loop, not the file loop above.
-                    if (Class_References.EscapeKey)
+                    // starts; it stops only the sub-folder loop, not the file loop above. A stop
+                    // ends this loop too, so no further sub-folder is copied.
+                    if (Class_References.EscapeKey || token.IsCancellationRequested)
                     {
                         Dispatcher.Invoke(() =>
                         {
@@ -529,6 +539,8 @@ namespace ZenreRia
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                // The failure reaches StartCopy, which shows the transfer error.
+                throw;
             }
         }
         public void StartShortCut()
