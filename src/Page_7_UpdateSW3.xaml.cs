@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -122,18 +123,30 @@ namespace ZenreRia
             
         }
 
-        private void btn_Update_Click(object sender, RoutedEventArgs e)
+        private async void btn_Update_Click(object sender, RoutedEventArgs e)
         {
             updateCount = 0;
-            runUpdates();
+            try
+            {
+                await runUpdates();
+            }
+            catch (Exception ex)
+            {
+                this.Cursor = Cursors.Arrow;
+                PBar.Visibility = Visibility.Hidden;
+                MessageBox.Show("Softwin3 update failed!\n" + ex.Message, "Update Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         /// <summary>
-        /// The loop runs on a worker thread, but every update method is marshalled back to the UI
-        /// thread with Invoke. The window therefore stays blocked while files are copied.
+        /// The loop runs on a worker thread over a copy of the rows taken on the UI thread, but
+        /// every update method is marshalled back to the UI thread with Invoke. The window
+        /// therefore stays blocked while files are copied. A failed update ends the run and
+        /// reaches btn_Update_Click.
         /// </summary>
-        private async void runUpdates()
+        private async Task runUpdates()
         {
+            List<object> rows = LVapps.Items.Cast<object>().ToList();
             await Task.Run(() =>
             {
                 Application.Current.Dispatcher.Invoke(() =>
@@ -148,7 +161,7 @@ namespace ZenreRia
                 // The rows are matched by substring of their name, so the order of the rows sets
                 // the order of the updates. "Update Database files" contains "Database" only;
                 // "SQL" and "Access" match only their own rows.
-                foreach (var item in LVapps.Items)
+                foreach (var item in rows)
                 {
                     var items = item as List<Class_ItemOptions>;
                     if (items[0].Yes_Bool && items[0].ItemOptionName.ToString().Contains("Config"))
@@ -219,8 +232,8 @@ namespace ZenreRia
             var tempDir = Directory.CreateDirectory(TempLocDir);
             ZipFile.ExtractToDirectory(ZipLocDir + "\\CONFIG.ZIP", tempDir.FullName);
 
-            // When the target folder is missing, the temp folder is not deleted. The next
-            // extraction into it then fails on the existing files.
+            // The temp folder is deleted even when the target folder is missing, so the next
+            // extraction starts from an empty folder.
             if (Directory.Exists("c:\\Softwin3\\config\\default"))
             {
                 //copy and overwrite to config
@@ -230,9 +243,9 @@ namespace ZenreRia
                     // ignored.
                     File.Copy(item.FullName, "c:\\softwin3\\config\\Default\\" + item.Name, true);
                 }
-                //Delete zip folder
-                Directory.Delete(tempDir.FullName, true);
             }
+            //Delete zip folder
+            Directory.Delete(tempDir.FullName, true);
                 
             this.Cursor = Cursors.Arrow;
         }
@@ -251,9 +264,9 @@ namespace ZenreRia
                 {
                     File.Copy(item.FullName, @"c:\softwin3\Database\Default\" + item.Name, true);
                 }
-                //Delete zip folder
-                Directory.Delete(tempDir.FullName, true);
             }
+            //Delete zip folder
+            Directory.Delete(tempDir.FullName, true);
 
             this.Cursor = Cursors.Arrow;
         }
@@ -271,9 +284,9 @@ namespace ZenreRia
                 {
                     File.Copy(item.FullName, @"c:\softwin3\Database\access\" + item.Name, true);
                 }
-                //Delete zip folder
-                Directory.Delete(tempDir.FullName, true);
             }
+            //Delete zip folder
+            Directory.Delete(tempDir.FullName, true);
             this.Cursor = Cursors.Arrow;
         }
 
@@ -291,9 +304,9 @@ namespace ZenreRia
                 {
                     File.Copy(item.FullName, @"c:\softwin3\Database\sql2005\" + item.Name, true);
                 }
-                //Delete zip folder
-                Directory.Delete(tempDir.FullName, true);
             }
+            //Delete zip folder
+            Directory.Delete(tempDir.FullName, true);
             this.Cursor = Cursors.Arrow;
         }
 
