@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Threading;
 using System.Security.AccessControl;
+using System.Globalization;
 
 
 
@@ -326,7 +327,10 @@ namespace ZenreRia
                 ZipFile.CreateFromDirectory(sourceFolder, zipFile);
                 System.IO.Directory.Delete(@"c:\softwin3\Backup\Temp", true);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show("Backup can not create the database backup file!\n" + ex.Message, "Backup Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            }
             if (Class_References.BackupDBtype == "SQL")
             {
                 delDB();
@@ -456,7 +460,9 @@ namespace ZenreRia
 
                 string fdate = mn + "/" + dy + "/" + yr;
 
-                DateTime d = DateTime.Parse(fdate);
+                // The name holds the month, day and year in that order, whatever the culture; a
+                // name that does not parse counts as old.
+                DateTime.TryParseExact(fdate, "MM/dd/yy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime d);
 
                 BM = Convert.ToInt32(Class_References.BackupMonths);
                 if (BM == 0)
@@ -523,7 +529,9 @@ namespace ZenreRia
 
                 string fdate = mn + "/" + dy + "/" + yr;
 
-                DateTime d = DateTime.Parse(fdate);
+                // The name holds the month, day and year in that order, whatever the culture; a
+                // name that does not parse counts as old.
+                DateTime.TryParseExact(fdate, "MM/dd/yy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime d);
                 BM = Convert.ToInt32(Class_References.BackupMonths);
                 if (BM == 0)
                 {
@@ -585,7 +593,9 @@ namespace ZenreRia
 
                 string fdate = mn + "/" + dy + "/" + yr;
 
-                DateTime d = DateTime.Parse(fdate);
+                // The name holds the month, day and year in that order, whatever the culture; a
+                // name that does not parse counts as old.
+                DateTime.TryParseExact(fdate, "MM/dd/yy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime d);
                 BM = Convert.ToInt32(Class_References.BackupMonths);
                 if (BM == 0)
                 {

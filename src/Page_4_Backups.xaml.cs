@@ -417,9 +417,11 @@ namespace ZenreRia
             FolderBrowserDialog dlg = new FolderBrowserDialog();                        
             dlg.Description = "Select folder where backup files must be stored.";
             dlg.SelectedPath = drive + "Solnovan_Backups";
-            // The result is taken even on Cancel. SelectedPath then keeps the preset default path.
-            dlg.ShowDialog();
-            txt_BackupLocation.Text = dlg.SelectedPath;
+            // The result is taken only on OK, so Cancel keeps the location already chosen or typed.
+            if (dlg.ShowDialog() == DialogResult.OK)
+            {
+                txt_BackupLocation.Text = dlg.SelectedPath;
+            }
             txt_BackupLocation.Focus();
         }
     }
