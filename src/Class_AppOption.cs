@@ -4,9 +4,9 @@ namespace ZenreRia
     {
         public bool Yes_Bool { get; set; }
         /// <summary>
-        /// No_Bool is static, so one value is shared by every instance, unlike Yes_Bool.
+        /// No_Bool belongs to each entry, like Yes_Bool.
         /// </summary>
-        public static bool No_Bool { get; set; }
+        public bool No_Bool { get; set; }
         public string FileName { get; set; }
 
         public string Reference { get; set; }

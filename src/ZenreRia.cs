@@ -36,6 +36,7 @@ namespace ZenreRia
             var localFiles = BuildLocalFileList(localFolder);
             Class_References.Up_cloud_count = cloudFiles.Count;
             Class_References.Up_local_count = localFiles.Count;
+            var failed = new List<string>();
            
             foreach (var entry in localFiles)
             {
@@ -67,11 +68,17 @@ namespace ZenreRia
                         CreateFtpDirectoryTree(ftpBase, remoteFolder);
                     }
 
-                    UploadFile(
+                    if (UploadFile(
                         Path.Combine(localFolder, relative.Replace("/", "\\")),
                         ftpBase + "/" + relative
-                    );
-                    evn_TriggerUploadCount.Invoke();
+                    ))
+                    {
+                        evn_TriggerUploadCount.Invoke();
+                    }
+                    else
+                    {
+                        failed.Add(relative);
+                    }
                 }
                 else
                 {
@@ -79,6 +86,21 @@ namespace ZenreRia
                     evn_TriggerSkippedCount.Invoke();
                 }  
                 evn_TriggerFileCount.Invoke();
+            }
+
+            // A file that failed to upload keeps the cloud's entry, or none, so the next publish
+            // uploads it again.
+            foreach (string relative in failed)
+            {
+                FileEntry cloud;
+                if (cloudFiles.TryGetValue(relative, out cloud))
+                {
+                    localFiles[relative] = cloud;
+                }
+                else
+                {
+                    localFiles.Remove(relative);
+                }
             }
 
             // always upload updated file list
@@ -220,7 +242,7 @@ namespace ZenreRia
                 return false;
             }
         }
-        static void UploadFile(string localFile, string ftpUrl)
+        static bool UploadFile(string localFile, string ftpUrl)
         {
             
             try
@@ -239,11 +261,13 @@ namespace ZenreRia
                 using (FtpWebResponse response = (FtpWebResponse)request.GetResponse())
                 {
                 }
+                return true;
             }
             catch (Exception ex)
             {
                 Console.WriteLine("Upload Error");
                 Console.WriteLine(ex.ToString());
+                return false;
             }
         }
 
@@ -260,7 +284,7 @@ namespace ZenreRia
     public class Class_ItemOptions
     {
         public bool Yes_Bool { get; set; }
-        public static bool No_Bool { get; set; }
+        public bool No_Bool { get; set; }
         public string ItemOptionName { get; set; }
         public string ItemOptionValue1 { get; set; }
         public string ItemOptionValue2 { get; set; }
@@ -364,6 +388,9 @@ namespace ZenreRia
                 SetForegroundWindow(h);
                 thisProc = newestProcess;
                 this.Close();
+                // This instance only brings the running one to the front; it ends here, before
+                // its update checks run and before the closed window would be shown.
+                Environment.Exit(0);
             }
             else
             {
@@ -411,9 +438,16 @@ namespace ZenreRia
         {
             if (Reg_Get.GetValue(AssemblyVersion + "_Read_Message") == null)
             {
-                WebClient web = new WebClient();
-                web.DownloadFile(@"https://www.vendor.example/Downloads/ZenreRia/message.txt", ApplicationDir + "\\message.txt");
-                Reg_Save.SetValue(AssemblyVersion + "_Read_Message", "true");
+                try
+                {
+                    WebClient web = new WebClient();
+                    web.DownloadFile(@"https://www.vendor.example/Downloads/ZenreRia/message.txt", ApplicationDir + "\\message.txt");
+                    Reg_Save.SetValue(AssemblyVersion + "_Read_Message", "true");
+                }
+                catch (WebException)
+                {
+                    // Offline: the message is fetched at a later start.
+                }
             }
 
             PageFrame.Content = new Page_1_Start();
@@ -544,14 +578,23 @@ namespace ZenreRia
             this.Cursor = Cursors.Wait;
 
             string saveFolder = AppDomain.CurrentDomain.BaseDirectory;
-            WebClient webSc = new WebClient();
-            webSc.DownloadFile("https://www.vendor.example/Downloads/ZenreRia/ZenreRia.zip", saveFolder + "\\ZenreRia.zip");
+            try
+            {
+                WebClient webSc = new WebClient();
+                webSc.DownloadFile("https://www.vendor.example/Downloads/ZenreRia/ZenreRia.zip", saveFolder + "\\ZenreRia.zip");
 
-            WebClient web = new WebClient();
-            web.DownloadFile(@"https://www.vendor.example/Downloads/Update/Update_Program.exe", saveFolder + "\\Update_Program.exe");
+                WebClient web = new WebClient();
+                web.DownloadFile(@"https://www.vendor.example/Downloads/Update/Update_Program.exe", saveFolder + "\\Update_Program.exe");
 
-            WebClient webInfo = new WebClient();
-            webInfo.DownloadFile(@"https://www.vendor.example/Downloads/ZenreRia/info.txt", saveFolder + "\\info.txt");
+                WebClient webInfo = new WebClient();
+                webInfo.DownloadFile(@"https://www.vendor.example/Downloads/ZenreRia/info.txt", saveFolder + "\\info.txt");
+            }
+            catch (WebException)
+            {
+                this.Cursor = Cursors.Arrow;
+                MessageBox.Show("Unable to download the update.\nPlease check your internet connection and try again.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
 
             if (System.IO.File.Exists(saveFolder + "\\Update_Program.exe"))
             {
