@@ -24,13 +24,19 @@ namespace ZenreRia
         public Window_DownloadDocs()
         {
             InitializeComponent();
-            // These are static events, so each window instance adds its own handlers; they are
-            // never removed here, so closing and reopening the window leaves older handlers
-            // subscribed.
+            // These are static events, so each window instance adds its own handlers and removes
+            // them when it closes.
             CloudUpdater.evn_TriggerFileCount += PbarCount_Trigger;
             CloudUpdater.evn_TriggerDownloadCount += DownloadCount_Trigger;
             CloudUpdater.evn_TriggerUptoDateCount += UptoDateCount_Trigger;
             CloudUpdater.evn_TriggerUpdateDone += UpDateDone_Trigger;
+            Closed += (s, e) =>
+            {
+                CloudUpdater.evn_TriggerFileCount -= PbarCount_Trigger;
+                CloudUpdater.evn_TriggerDownloadCount -= DownloadCount_Trigger;
+                CloudUpdater.evn_TriggerUptoDateCount -= UptoDateCount_Trigger;
+                CloudUpdater.evn_TriggerUpdateDone -= UpDateDone_Trigger;
+            };
 
             Class_References.down_local_count = 0;
              // The list must be filled before the empty check below; with no entries, Start stays

@@ -177,9 +177,9 @@ namespace ZenreRia
                 process.Close();
                 this.Cursor = Cursors.Arrow;
             }
-            catch
+            catch (Exception ex)
             {
-
+                MessageBox.Show($"{programName} could not be started!\n" + ex.Message, "Application Error", MessageBoxButton.OK, MessageBoxImage.Hand);
             }
         }
 

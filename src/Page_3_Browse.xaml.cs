@@ -133,7 +133,7 @@ namespace ZenreRia
                 if (Array.IndexOf(allowedExtensions, fileExtension) == -1)
                 {
                     // Block the navigation and show an error message
-                    System.Console.WriteLine("The file type '" + fileExtension + "' is not allowed.", "Navigation Blocked", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    MessageBox.Show("The file type '" + fileExtension + "' is not allowed.", "Navigation Blocked", MessageBoxButton.OK, MessageBoxImage.Warning);
                     // Cancelling leaves the page already in the viewer unchanged.
                     e.Cancel = true;
                 }

@@ -118,7 +118,7 @@ namespace ZenreRia
                     if (Array.IndexOf(allowedFileTypes, fileType) == -1)
                     {
                         // Cancel the navigation if the file type is not allowed
-                        Console.WriteLine("The file type '" + fileType + "' is not allowed.", "Navigation Blocked", MessageBoxButton.OK, MessageBoxImage.Warning);
+                        MessageBox.Show("The file type '" + fileType + "' is not allowed.", "Navigation Blocked", MessageBoxButton.OK, MessageBoxImage.Warning);
                         // Cancelling here stops the browser from opening the file. Only the listed
                         // installer types get through.
                         e.Cancel = true;

@@ -19,10 +19,16 @@ namespace ZenreRia
         public Window_UpdateDocs()
         {
             InitializeComponent();
-            // These static event handlers are added per window and are not removed here.
+            // These static event handlers are added per window and removed when it closes.
             SmartPublisher.evn_TriggerFileCount += PbarCount_Trigger;
             SmartPublisher.evn_TriggerUploadCount += UploadCount_Trigger;
             SmartPublisher.evn_TriggerSkippedCount += SkippedCount_Trigger;
+            Closed += (s, e) =>
+            {
+                SmartPublisher.evn_TriggerFileCount -= PbarCount_Trigger;
+                SmartPublisher.evn_TriggerUploadCount -= UploadCount_Trigger;
+                SmartPublisher.evn_TriggerSkippedCount -= SkippedCount_Trigger;
+            };
             Class_References.Up_local_count = 0;
           
            Get_FileCount();
