@@ -86,14 +86,13 @@ namespace ZenreRia
             if (btn_BackupStart.Content.ToString() == "Start")
             {
                 string ApplicationDir = AppDomain.CurrentDomain.BaseDirectory;
-                string sourceDrive = ApplicationDir + @"\Solnovan";
 
                 if (Class_References.TranferToDrive.ToUpper() == "C")
                 {
                     // For drive C the program counts as already installed only when it runs from
                     // C:\Solnovan_USB\; the comparison is case-insensitive because both sides are
                     // upper-cased.
-                    if (ApplicationDir.ToString().ToUpper() == Class_References.TranferToDrive + @":\Solnovan_USB\".ToUpper())
+                    if (ApplicationDir.ToUpper() == Class_References.TranferToDrive + @":\Solnovan_USB\".ToUpper())
                     {//source and destination is the same
                         System.Windows.MessageBox.Show("Source and destination are the same!\nSelect a different drive to transfer files!", "Transfer Error!", MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
@@ -103,7 +102,7 @@ namespace ZenreRia
                 {
                     // For other drives the source is treated as the destination only when the
                     // program runs from that drive's root, and this comparison is case-sensitive.
-                    if (ApplicationDir.ToString() == Class_References.TranferToDrive + @":\")
+                    if (ApplicationDir == Class_References.TranferToDrive + @":\")
                     {//source and destination is the same
                         System.Windows.MessageBox.Show("Source and destination are the same!\nSelect a different drive to transfer files!", "Transfer Error!", MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
@@ -157,7 +156,7 @@ namespace ZenreRia
                 string sourceFile = ApplicationDir + @"\ZenreRia.exe";
                 if (Class_References.TranferToDrive.ToUpper() == "C")
                 {
-                    if (ApplicationDir.ToString().ToUpper() == Class_References.TranferToDrive + @":\Solnovan_USB\".ToUpper())
+                    if (ApplicationDir.ToUpper() == Class_References.TranferToDrive + @":\Solnovan_USB\".ToUpper())
                     {//source and destination is the same
                         System.Windows.MessageBox.Show("Source and destination are the same!\nSelect a different drive to transfer files!", "Transfer Error!", MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
@@ -165,7 +164,7 @@ namespace ZenreRia
                 }
                 else
                 {
-                    if (ApplicationDir.ToString() == Class_References.TranferToDrive + @":\")
+                    if (ApplicationDir == Class_References.TranferToDrive + @":\")
                     {//source and destination is the same
                         System.Windows.MessageBox.Show("Source and destination are the same!\nSelect a different drive to transfer files!", "Transfer Error!", MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
@@ -448,12 +447,11 @@ namespace ZenreRia
 
                     if (System.IO.File.Exists(destFile))
                     {
-                        // Despite the names, fileInfoSrc is the existing destination file and
-                        // fileInfoDst is the source; a file is replaced when the source is newer
-                        // by either creation or last-write time.
-                        FileInfo fileInfoSrc = new FileInfo(destFile);
-                        FileInfo fileInfoDst = new FileInfo(file);
-                        if (fileInfoDst.CreationTime > fileInfoSrc.CreationTime || fileInfoDst.LastWriteTime > fileInfoSrc.LastWriteTime)
+                        // A file is replaced when the source is newer by either creation or
+                        // last-write time.
+                        FileInfo fileInfoDest = new FileInfo(destFile);
+                        FileInfo fileInfoSource = new FileInfo(file);
+                        if (fileInfoSource.CreationTime > fileInfoDest.CreationTime || fileInfoSource.LastWriteTime > fileInfoDest.LastWriteTime)
                         {
                             System.IO.File.Copy(file, destFile, true);
                         }
