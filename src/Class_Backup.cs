@@ -50,18 +50,18 @@ namespace ZenreRia
             TableNamesList.Clear();
             try
             {
-                using (SqlConnection ssqlconnection1 = new SqlConnection(ConnString)) //Open SQL Connection
+                using (SqlConnection connection = new SqlConnection(ConnString)) //Open SQL Connection
                 {
-                    ssqlconnection1.Open();
+                    connection.Open();
 
-                    DataTable dt = ssqlconnection1.GetSchema("Tables");
+                    DataTable dt = connection.GetSchema("Tables");
 
                     foreach (DataRow dr in dt.Rows)
                     {
                         TableNamesList.Add(dr[2].ToString());
 
                     }
-                    ssqlconnection1.Close();
+                    connection.Close();
                 }
             }
             catch
@@ -76,7 +76,7 @@ namespace ZenreRia
         }
         public static void Load_Requierd_tbls()
         {
-            DateTime TodayDate = System.DateTime.Today;
+            DateTime tableDate = System.DateTime.Today;
 
             int BM = Convert.ToInt32(Class_References.BackupMonths);
             DateTime FromDate = System.DateTime.Today.AddMonths((-BM));
@@ -94,7 +94,7 @@ namespace ZenreRia
                     string strMonth = tblName.Substring(8, 2);
                     string strDay = tblName.Substring(10, 2);
                     string strDate = strYear + "/" + strMonth + "/" + strDay;
-                    DateTime.TryParse(strDate, out TodayDate);
+                    DateTime.TryParse(strDate, out tableDate);
 
                     if (BkupMonths == 0)
                     {
@@ -102,7 +102,7 @@ namespace ZenreRia
                     }
                     else if (BkupMonths > 0)
                     {
-                        if (TodayDate >= FromDate)
+                        if (tableDate >= FromDate)
                         {
                             TableRequiredTimeList.Add(tblName);
                             Console.WriteLine("Table Name - " + tblName);
@@ -192,7 +192,6 @@ namespace ZenreRia
 
             string filename_Data, filename_Accume, filename_Audit, filename_Logging;
 
-            filename_Data = null;
             filename_Data = @"c:\softwin3\Backup\Temp\DB_SOFTCON_DATA.BAK";
             filename_Accume = @"c:\softwin3\Backup\Temp\DB_SOFTCON_ACCUME.BAK";
             filename_Audit = @"c:\softwin3\Backup\Temp\DB_SOFTCON_AUDIT.BAK";
@@ -442,7 +441,6 @@ namespace ZenreRia
             }
 
             string[] f = System.IO.Directory.GetFiles(@"c:\softwin3\log", "*.mdb");
-            string strYear = (DateTime.Now).ToString("yy");
 
 
             int BM = Convert.ToInt32(Class_References.BackupMonths);
@@ -514,7 +512,6 @@ namespace ZenreRia
             }
 
 
-            string strYear = (DateTime.Now).ToString("yy");
             int BM = Convert.ToInt32(Class_References.BackupMonths);
             DateTime FromDate = System.DateTime.Today.AddMonths((-BM));
             Console.WriteLine(FromDate);
@@ -579,7 +576,6 @@ namespace ZenreRia
             }
 
 
-            string strYear = (DateTime.Now).ToString("yy");
             int BM = Convert.ToInt32(Class_References.BackupMonths);
             DateTime FromDate = System.DateTime.Today.AddMonths((-BM));
 
