@@ -148,7 +148,6 @@ namespace ZenreRia
             //summery all and move to backup.cs class
 
             applicationPath = AppDomain.CurrentDomain.BaseDirectory;
-            string drive = System.IO.Path.GetPathRoot(applicationPath);
             if (string.IsNullOrEmpty(txt_BackupFolder.Text))            
             {
                 MessageBox.Show("Please enter a Site Name where the backup file will be stored");
@@ -326,8 +325,7 @@ namespace ZenreRia
                 // the UI thread for long.
                 connectionBuilder.ConnectTimeout = 10;
                 connectionBuilder.UserInstance = false;
-                string connetinDetails = connectionBuilder.ConnectionString;
-                dbConnection.ConnectionString = connetinDetails;
+                dbConnection.ConnectionString = connectionBuilder.ConnectionString;
                 dbConnection.Open();
                 DataTable dataTable = new DataTable();
                 SqlDataAdapter dataAdapter = new SqlDataAdapter("SELECT * FROM [GENERAL]", dbConnection);
@@ -408,8 +406,8 @@ namespace ZenreRia
             
             // Underscores are doubled only for display, so the Label shows them literally. The
             // stored location text is left unchanged.
-            string drive = txt_BackupLocation.Text.Replace("_", "__");
-            lbl_Backup_Loc.Content = "Backup Location: " + drive + "\\" + "Backup__" + txt_BackupFolder.Text;
+            string location = txt_BackupLocation.Text.Replace("_", "__");
+            lbl_Backup_Loc.Content = "Backup Location: " + location + "\\" + "Backup__" + txt_BackupFolder.Text;
         }
                
         private void btn_Browse_Click(object sender, RoutedEventArgs e)        
