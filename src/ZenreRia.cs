@@ -170,7 +170,7 @@ namespace ZenreRia
             }
             catch
             {
-                System.Windows.Forms.DialogResult msf = System.Windows.Forms.MessageBox.Show("The file list is not available in the cloud.\n\nA new file list will be created and all files will be uploaded.\n\nThis process may take some time.\nYou will be notified once the upload is complete.", "Upload", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
+                System.Windows.Forms.MessageBox.Show("The file list is not available in the cloud.\n\nA new file list will be created and all files will be uploaded.\n\nThis process may take some time.\nYou will be notified once the upload is complete.", "Upload", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
             }
 
             return list;
@@ -378,13 +378,12 @@ namespace ZenreRia
             if (p1.Length > 1) //using p1.Length instead because, I just need to know if exists more than one or not. 
             {
                 Process newestProcess = p1.OrderByDescending(p => p.StartTime).FirstOrDefault();
-                System.Diagnostics.Process lastStartedProcess = p1.OrderBy(p => p.StartTime).First();
+                System.Diagnostics.Process firstStartedProcess = p1.OrderBy(p => p.StartTime).First();
 
-                Process p1a = lastStartedProcess;
-                IntPtr h = p1a.MainWindowHandle;
+                IntPtr h = firstStartedProcess.MainWindowHandle;
 
                 ShowWindow(h, SW_RESTORE);
-                AllowSetForegroundWindow(lastStartedProcess.Id);
+                AllowSetForegroundWindow(firstStartedProcess.Id);
                 SetForegroundWindow(h);
                 thisProc = newestProcess;
                 this.Close();
@@ -513,10 +512,10 @@ namespace ZenreRia
                 string[] currentSplit;
                 string[] versionArray = AssemblyVersion.Split('.');
                 update_bool = false;
-                System.Net.WebResponse luk;
-                luk = WEB_CONNECT.GetResponse();
+                System.Net.WebResponse response;
+                response = WEB_CONNECT.GetResponse();
                 Stream openRead;
-                openRead = luk.GetResponseStream();
+                openRead = response.GetResponseStream();
                 using (StreamReader sr = new StreamReader(openRead))
                 {
                     String txt = sr.ReadToEnd();
@@ -698,7 +697,7 @@ namespace ZenreRia
             panel.Children.Add(okButton);
             window.Content = panel;
 
-            window.Loaded += (s, e) => (input).Focus();
+            window.Loaded += (s, e) => input.Focus();
 
             return window.ShowDialog() == true ? input.Password : "";
         }
