@@ -124,8 +124,6 @@ namespace ZenreRia
         {
             Dictionary<string, FileEntryDown> dict = new Dictionary<string, FileEntryDown>(StringComparer.OrdinalIgnoreCase);
 
-            WebClient wc = new WebClient();
-
             foreach (string line in Class_References.UpdatefileList)
             { 
                 var parts = line.Split('|');

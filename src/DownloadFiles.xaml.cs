@@ -172,7 +172,7 @@ namespace ZenreRia
 
                 if (needsUpdate)
                 {
-                    LVapps.Items.Add(new Class_AppOption() { Yes_Bool = true, FilePath = kvp.Key.ToString(), Modified = kvp.Value.Date.ToString(), Size = kvp.Value.Size.ToString() });
+                    LVapps.Items.Add(new Class_AppOption() { Yes_Bool = true, FilePath = kvp.Key, Modified = kvp.Value.Date.ToString(), Size = kvp.Value.Size.ToString() });
                 }
                 // The labels and the bar maximum are rewritten after each cloud entry, so they end
                 // with the final list count.
@@ -318,11 +318,11 @@ namespace ZenreRia
             // Dictionary: relativePath -> (DateTime modified, long size)
             var dict = new Dictionary<string, FileEntryDown>(StringComparer.OrdinalIgnoreCase);
             WebClient downloader = new WebClient();
-            string root = downloader.DownloadString("https://www.vendor.example/Downloads/Docs_USB/filelist.txt");    // e.g. "filelist.txt"
+            string text = downloader.DownloadString("https://www.vendor.example/Downloads/Docs_USB/filelist.txt");    // e.g. "filelist.txt"
            
                 // Splitting on both '\r' and '\n' with empty entries removed accepts either line
                 // ending.
-                var lines = root.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
+                var lines = text.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
 
                 foreach (var line in lines)
                 {
