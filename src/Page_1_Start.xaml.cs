@@ -92,7 +92,7 @@ namespace ZenreRia
             this.Cursor = Cursors.Wait;
             // Queued at Background priority so pending layout and render work runs first, letting
             // the wait cursor appear before the page switch or tool launch.
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 // Both list views share this handler. LVapps is checked first, so the LVapps2
                 // branches are reached only when LVapps has no selection in its six rows.
@@ -149,7 +149,7 @@ namespace ZenreRia
                     LVapps2.SelectedIndex = -1;
                     this.Cursor = Cursors.Arrow;
                 }
-            }), DispatcherPriority.Background);
+            }, DispatcherPriority.Background);
         }
 
         private void Run_Program()

@@ -51,14 +51,14 @@ namespace ZenreRia
 
         public void Load_ItemOptions()
         {
-            List<List<string>> BrandItems = new List<List<string>>();
-            BrandItems.Add(new List<string> { "Update Config Files", "-", "Update all files in C:\\Softwin3\\Config\\Default folder" });
-            BrandItems.Add(new List<string> { "Update Database files", "-", "Update all database files in C:\\Softwin3\\database\\Default folder" });
-            BrandItems.Add(new List<string> { "Update Access Report files", "-", "Update all MS Access Report files in C:\\Softwin3\\database\\Access folder" });
-            BrandItems.Add(new List<string> { "Update SQL Report files", "-", "Update all SQL Report files in C:\\Softwin3\\database\\SQL2005 folder" });
-            BrandItems.Add(new List<string> { "Update Help files", "-", "Update all Help files in C:\\Softwin3\\Help folder" });
+            List<List<string>> options = new List<List<string>>();
+            options.Add(new List<string> { "Update Config Files", "-", "Update all files in C:\\Softwin3\\Config\\Default folder" });
+            options.Add(new List<string> { "Update Database files", "-", "Update all database files in C:\\Softwin3\\database\\Default folder" });
+            options.Add(new List<string> { "Update Access Report files", "-", "Update all MS Access Report files in C:\\Softwin3\\database\\Access folder" });
+            options.Add(new List<string> { "Update SQL Report files", "-", "Update all SQL Report files in C:\\Softwin3\\database\\SQL2005 folder" });
+            options.Add(new List<string> { "Update Help files", "-", "Update all Help files in C:\\Softwin3\\Help folder" });
 
-            foreach (var item in BrandItems)
+            foreach (var item in options)
             {
                 // Each row is a one-element list, because the XAML bindings use [0].
                 List<Class_ItemOptions> MyItemOptions = new List<Class_ItemOptions>();
@@ -164,42 +164,42 @@ namespace ZenreRia
                 foreach (var item in rows)
                 {
                     var items = item as List<Class_ItemOptions>;
-                    if (items[0].Yes_Bool && items[0].ItemOptionName.ToString().Contains("Config"))
+                    if (items[0].Yes_Bool && items[0].ItemOptionName.Contains("Config"))
                     {
-                        Console.WriteLine(items[0].ItemOptionName.ToString());
+                        Console.WriteLine(items[0].ItemOptionName);
                         Application.Current.Dispatcher.Invoke(() =>
                         {
                             Update_Config();
                         });
                     }
 
-                    if (items[0].Yes_Bool && items[0].ItemOptionName.ToString().Contains("Database"))
+                    if (items[0].Yes_Bool && items[0].ItemOptionName.Contains("Database"))
                     {
-                        Console.WriteLine(items[0].ItemOptionName.ToString());
+                        Console.WriteLine(items[0].ItemOptionName);
                         this.Dispatcher.Invoke(() =>
                         {
                             Update_Databse();
                         });
                     }
-                    if (items[0].Yes_Bool && items[0].ItemOptionName.ToString().Contains("Access"))
+                    if (items[0].Yes_Bool && items[0].ItemOptionName.Contains("Access"))
                     {
-                        Console.WriteLine(items[0].ItemOptionName.ToString());
+                        Console.WriteLine(items[0].ItemOptionName);
                         this.Dispatcher.Invoke(() =>
                         {
                             Update_RPT_Access();
                         });
                     }
-                    if (items[0].Yes_Bool && items[0].ItemOptionName.ToString().Contains("SQL"))
+                    if (items[0].Yes_Bool && items[0].ItemOptionName.Contains("SQL"))
                     {
-                        Console.WriteLine(items[0].ItemOptionName.ToString());
+                        Console.WriteLine(items[0].ItemOptionName);
                         this.Dispatcher.Invoke(() =>
                         {
                             Update_RPT_SQL();
                         });
                     }
-                    if (items[0].Yes_Bool && items[0].ItemOptionName.ToString().Contains("Help"))
+                    if (items[0].Yes_Bool && items[0].ItemOptionName.Contains("Help"))
                     {
-                        Console.WriteLine(items[0].ItemOptionName.ToString());
+                        Console.WriteLine(items[0].ItemOptionName);
                         this.Dispatcher.Invoke(() =>
                         {
                             Update_Help();
