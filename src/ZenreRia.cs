@@ -41,7 +41,7 @@ namespace ZenreRia
             foreach (var entry in localFiles)
             {
                 string relative = entry.Key;
-                DateTime remoteDate = entry.Value.Date;
+                DateTime localDate = entry.Value.Date;
                 long localSize = entry.Value.Size;
 
                 bool needsUpload = true;
@@ -51,7 +51,7 @@ namespace ZenreRia
                 {
                     // Allow small tolerance for timestamp differences
                     if (cloud.Size == localSize &&
-                        Math.Abs((remoteDate - cloud.Date).TotalSeconds) < 2)
+                        Math.Abs((localDate - cloud.Date).TotalSeconds) < 2)
                     {
                         needsUpload = false;
                     }
