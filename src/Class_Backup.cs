@@ -22,7 +22,7 @@ namespace ZenreRia
         public static List<string> TableNamesList = new List<string>();
         public static List<string> TableRequiredTimeList = new List<string>();
         public static int SQLCount = 0;
-        public static string SQL_tbl_Name;
+        public static string SQL_DB_Name;
         public static event EventHandler Event_BackupDone;
         public static event EventHandler Event_CreateSQLDBerror;
         public static event EventHandler Event_CreateSQLConnectionErr;
@@ -32,8 +32,8 @@ namespace ZenreRia
             try
             {
                 if (con.State == ConnectionState.Open) { con.Close(); }
-                SQL_tbl_Name = "DB_SOFTCON_LOGGING";
-                ConnString = "Server=" + Class_References.SQLinstance + ";Database=" + SQL_tbl_Name + ";Uid=" + Class_References.Instance_Login + ";Pwd=" + Class_References.Instance_PW + ";Connect Timeout=10;User Instance=false;";
+                SQL_DB_Name = "DB_SOFTCON_LOGGING";
+                ConnString = "Server=" + Class_References.SQLinstance + ";Database=" + SQL_DB_Name + ";Uid=" + Class_References.Instance_Login + ";Pwd=" + Class_References.Instance_PW + ";Connect Timeout=10;User Instance=false;";
                 con.ConnectionString = ConnString;
                 con.Open();
             }
